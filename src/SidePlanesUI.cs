@@ -17,7 +17,7 @@ public class SidePlanesUI : MonoBehaviour
 	
 	void Awake()
 	{
-		// A duplicate is destroyed but still subscribes to scene changes below.
+		// A duplicate is destroyed; OnDestroy ends the subscription it makes below.
 		var objs = FindObjectsOfType(GetType());
 		if (objs.Length >= 2)
 		{
@@ -56,10 +56,7 @@ public class SidePlanesUI : MonoBehaviour
 		OnMyLevelWasLoaded(t1.buildIndex);
 	}
 
-	/// <summary>
-	/// Unity calls OnDestroy, not Destroy, so this method is not run by the engine.
-	/// </summary>
-	void Destroy()
+	void OnDestroy()
 	{
 		SceneManager.activeSceneChanged -= OnSceneWasSwitched;
 	}

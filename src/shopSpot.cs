@@ -277,8 +277,10 @@ public class shopSpot : MonoBehaviour
 		        }
 		        
 		        
-                // Loops while the request reports it is still active; destroyInstance is expected
-                // to end that state, so each result is handled once.
+                // Waits for the answer; destroyInstance then ends the loop, so each result is
+                // handled once.
+                while (!webInstance.status)
+                    yield return null;
                 while  (webInstance.status == true )
                 {
                     if (webInstance.error == null)
@@ -363,11 +365,11 @@ public class shopSpot : MonoBehaviour
 						
 								if (shopOrApp + ".png" == myPictureName) {
 									if (gameObject.name.Contains ("Android")) {
-										tempImage = appSpotVariable.appSpotsImgAndroid [shopSpotCount];
+										tempImage = appSpotVariable.shopSpotsImgAndroid [shopSpotCount];
 									} else if (gameObject.name.Contains ("IOS")) {
-											tempImage = appSpotVariable.appSpotsImgIOS [shopSpotCount];
+											tempImage = appSpotVariable.shopSpotsImgIOS [shopSpotCount];
 									}else if (gameObject.name.Contains ("Windows")) {
-										tempImage = appSpotVariable.appSpotsImgWindows [shopSpotCount];
+										tempImage = appSpotVariable.shopSpotsImgWindows [shopSpotCount];
 									} 
 									
 									assetsFound = true;
@@ -443,6 +445,8 @@ public class shopSpot : MonoBehaviour
     		                    KCWeb webInstance = KCWeb.Instance;
                                 webInstance.retrieveBinary (pictureurl, postQueryForm, 4f, 15f, true);
                                 
+                                while (!webInstance.status)
+                                    yield return null;
                                 while (webInstance.status == true )
                                 {
                         
@@ -616,6 +620,8 @@ public class shopSpot : MonoBehaviour
         webInstance.retrieveText (url, postQueryForm, false, 2f, 5f);
 		
 		
+		while (!webInstance.status)
+			yield return null;
 		while  (webInstance.status == true )
         {
             if (webInstance.error == null)
