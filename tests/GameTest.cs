@@ -41,6 +41,13 @@ public abstract class GameTest
 
 	protected static void Start() { Scenes.Start(); Host.Frame(); }
 	protected static void Run(float seconds) { Host.Run(seconds); }
+	/// <summary>Runs frames until the condition holds, for at most the given seconds.</summary>
+	protected static void RunUntil(System.Func<bool> condition, float seconds = 8f)
+	{
+		float end = Time.realtimeSinceStartup + seconds;
+		while (!condition() && Time.realtimeSinceStartup < end) Host.Run(0.05f);
+	}
+
 	protected static T Get<T>(string name) { return GameObject.Find(name).GetComponent<T>(); }
 	protected static void Click(string name) { Get<Button>(name).onClick.Invoke(); Host.Frame(); }
 	protected static GlobalVariables Global { get { return Get<GlobalVariables>("_KC Global Variable - do not destroy"); } }

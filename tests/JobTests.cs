@@ -11,11 +11,11 @@ public class JobTests : GameTest
 	public void AppSpotShowsAnIconAndOpensItsStoreLink()
 	{
 		Start();
-		Run(3f);
+		RunUntil(() => Host.Drawn.Any(d => d.StartsWith("Button '' ")));
 		var icon = Drawn("Button '' ");
 		Assert.True(icon.x > Screen.width / 2 && icon.y < Screen.height / 4, "right top: " + icon);
 		Tap(icon);
-		Run(0.5f);
+		RunUntil(() => Printed("OpenURL: "), 3f);
 		string picked = Host.Lines.Last(l => l.Contains("Appspot: Get Icon Image")).Split('/').Last().Replace(".png", "");
 		Assert.True(Printed("OpenURL: market://details?id=" + picked), picked);
 		Assert.Contains(Host.Drawn, d => d.StartsWith("Texture spinner "));
@@ -25,12 +25,12 @@ public class JobTests : GameTest
 	public void ShopSpotShowsTheBannerAndOpensItsLink()
 	{
 		Start();
-		Run(3.5f);
-		var banner = Get<RawImage>("ShopSpotButton");
+		var banner = Host.Objects.First(o => o.name == "ShopSpotButton").GetComponent<RawImage>();
+		RunUntil(() => banner.texture != null);
 		Assert.Equal(256, banner.texture.width);
 		Assert.Equal(1f, banner.color.a);
 		Click("ShopSpotButton");
-		Run(0.5f);
+		RunUntil(() => Printed("OpenURL: "), 3f);
 		Assert.True(Printed("OpenURL: market://details?id=com.example.co"));
 	}
 
@@ -38,7 +38,7 @@ public class JobTests : GameTest
 	public void ShopSpotPreDownloadFillsTheGlobalListsOnce()
 	{
 		Start();
-		Run(3.5f);
+		RunUntil(() => Global.shopSpotsImgAndroid.Count == 2);
 		Assert.Equal(300, Global.shopSpotNumberAndroid);
 		Assert.Equal(new[] { "com.example.coins", "com.example.costumes" }, Global.shopSpotlistArrayAndroid);
 		Assert.All(Global.shopSpotsImgAndroid, t => Assert.Equal(128, t.height));
