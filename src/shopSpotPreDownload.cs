@@ -220,7 +220,7 @@ public class shopSpotPreDownload : MonoBehaviour
 					myTexture.LoadImage(fileData);
 				}
 				
-				if(debugOn) Debug.Log ("Shopspot Predownload: Temp Image - "+myTexture.name+" Array: "+IconArray+" i="+i);
+				if(debugOn) Debug.Log ("Shopspot Predownload: Temp Image - "+(myTexture ? myTexture.name : "null")+" Array: "+IconArray+" i="+i);
 				
 				if(IconArray == "shopSpotsImgAndroid"){
 					GameObject.Find ("_KC Global Variable - do not destroy").GetComponent<GlobalVariables> ().shopSpotsImgAndroid.Add (myTexture);
