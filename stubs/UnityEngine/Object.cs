@@ -29,7 +29,7 @@ namespace UnityEngine
 		public static Object[] FindObjectsOfType(Type type)
 		{
 			var found = Host.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components)
-				.Where(c => type.IsInstanceOfType(c) && !(c is Behaviour b && !b.enabled)).ToArray();
+				.Where(c => type.IsInstanceOfType(c)).ToArray();
 			var result = (Object[])Array.CreateInstance(type, found.Length);
 			Array.Copy(found, result, found.Length);
 			return result;
