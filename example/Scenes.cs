@@ -74,7 +74,7 @@ public static class Scenes
 		Rating(Make("Canvas").transform);
 	}
 
-	static RateItNow Rating(Transform canvas)
+	static void Rating(Transform canvas)
 	{
 		var holder = Make("RateItNow", canvas);
 		var rating = holder.AddComponent<RateItNow>();
@@ -98,13 +98,12 @@ public static class Scenes
 		rating.startButton = MakeButton("RatingStartButton", canvas, rating.activateRating);
 		rating.myEventSystem = Make("EventSystem");
 		rating.myEventSystem.AddComponent<EventSystem>();
-		return rating;
 	}
 
-	static UIManagerScript Hero(string name, out GameObject hero)
+	static UIManagerScript Hero(out GameObject hero)
 	{
 		hero = Make("SuperHero");
-		var ui = Make(name).AddComponent<UIManagerScript>();
+		var ui = Make("UIManager").AddComponent<UIManagerScript>();
 		ui.SuperHero = hero.AddComponent<Animator>();
 		ui.SuperHeroRenderer = hero.AddComponent<SkinnedMeshRenderer>();
 		ui.HeroController = hero.AddComponent<SuperHeroBabyController>();
@@ -120,7 +119,7 @@ public static class Scenes
 		canvas.gameObject.AddComponent<GraphicRaycaster>();
 
 		GameObject hero;
-		var ui = Hero("UIManager", out hero);
+		var ui = Hero(out hero);
 		ui.MaximumHeros = 6;
 		ui.startButton = Make("StartButton", canvas).AddComponent<Animator>();
 		ui.settingsButton = Make("SettingsButton", canvas).AddComponent<Animator>();
@@ -197,13 +196,11 @@ public static class Scenes
 		MakeButton("SocialButton", canvas, () => social.socialActive = true);
 
 		var appList = Make("AppList", canvas);
-		var game = MakeButton("AppListGame", appList.transform, () => { });
-		var byId = game.AddComponent<appListLoadGame>();
-		game.GetComponent<Button>().onClick.AddListener(() => byId.onClick("com.example.puzzle"));
-		var gameBySprite = MakeButton("AppListGameBySprite", appList.transform, () => { });
-		gameBySprite.AddComponent<Image>().sprite = Sprite.Create(Blank("com.example.racer", 128, 128), new Rect(0, 0, 128, 128), new Vector2(0.5f, 0.5f));
-		var bySprite = gameBySprite.AddComponent<appListLoadGame>();
-		gameBySprite.GetComponent<Button>().onClick.AddListener(() => bySprite.onClick(""));
+		appListLoadGame byId = null, bySprite = null;
+		byId = MakeButton("AppListGame", appList.transform, () => byId.onClick("com.example.puzzle")).AddComponent<appListLoadGame>();
+		var spriteButton = MakeButton("AppListGameBySprite", appList.transform, () => bySprite.onClick(""));
+		spriteButton.AddComponent<Image>().sprite = Sprite.Create(Blank("com.example.racer", 128, 128), new Rect(0, 0, 128, 128), new Vector2(0.5f, 0.5f));
+		bySprite = spriteButton.AddComponent<appListLoadGame>();
 		MakeButton("AppListExit", appList.transform, () => appList.SetActive(false)).AddComponent<appListExit>();
 		Rating(canvas);
 	}
@@ -212,7 +209,7 @@ public static class Scenes
 	{
 		var canvas = Make("Canvas").transform;
 		GameObject hero;
-		var ui = Hero("UIManager", out hero);
+		var ui = Hero(out hero);
 		ui.EndScene = true;
 		ui.FeedBack = MakeText("FeedBack", canvas);
 		ui.CoinsFeedBack = MakeText("CoinsFeedBack", canvas);

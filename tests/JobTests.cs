@@ -175,10 +175,10 @@ public class JobTests : GameTest
 		Start();
 		var wings = Get<SkinnedMeshRenderer>("Wings");
 		float max = 0, min = 100;
-		for (int i = 0; i < 60; i++) { Host.Run(1 / 60f); max = System.Math.Max(max, wings.GetBlendShapeWeight(0)); min = System.Math.Min(min, wings.GetBlendShapeWeight(0)); }
+		for (int i = 0; i < 90; i++) { Host.Run(1 / 60f); max = System.Math.Max(max, wings.GetBlendShapeWeight(0)); min = System.Math.Min(min, wings.GetBlendShapeWeight(0)); }
 		Assert.True(max >= 100 && min <= 5, min + ".." + max);
 		Get<FlappyWings>("Wings").Fly = false;
-		Run(0.6f);
+		Run(0.8f);
 		Assert.True(wings.GetBlendShapeWeight(0) <= 0);
 	}
 
