@@ -48,6 +48,15 @@ public abstract class GameTest
 		while (!condition() && Time.realtimeSinceStartup < end) Host.Run(0.05f);
 	}
 
+	/// <summary>The value after each frame, over the given seconds.</summary>
+	protected static float[] Sample(float seconds, System.Func<float> value)
+	{
+		var samples = new System.Collections.Generic.List<float>();
+		float end = Time.realtimeSinceStartup + seconds;
+		while (Time.realtimeSinceStartup < end) { Host.Run(1 / 60f); samples.Add(value()); }
+		return samples.ToArray();
+	}
+
 	protected static T Get<T>(string name) { return GameObject.Find(name).GetComponent<T>(); }
 	protected static void Click(string name) { Get<Button>(name).onClick.Invoke(); Host.Frame(); }
 	protected static GlobalVariables Global { get { return Get<GlobalVariables>("_KC Global Variable - do not destroy"); } }

@@ -174,9 +174,8 @@ public class JobTests : GameTest
 	{
 		Start();
 		var wings = Get<SkinnedMeshRenderer>("Wings");
-		float max = 0, min = 100;
-		for (int i = 0; i < 90; i++) { Host.Run(1 / 60f); max = System.Math.Max(max, wings.GetBlendShapeWeight(0)); min = System.Math.Min(min, wings.GetBlendShapeWeight(0)); }
-		Assert.True(max >= 100 && min <= 5, min + ".." + max);
+		var weights = Sample(1.5f, () => wings.GetBlendShapeWeight(0));
+		Assert.True(weights.Max() >= 100 && weights.Skip(30).Min() <= 5, weights.Min() + ".." + weights.Max());
 		Get<FlappyWings>("Wings").Fly = false;
 		Run(0.8f);
 		Assert.True(wings.GetBlendShapeWeight(0) <= 0);
@@ -187,10 +186,9 @@ public class JobTests : GameTest
 	{
 		Start();
 		var eyes = Get<SkinnedMeshRenderer>("Eyes");
-		float max = 0;
-		for (int i = 0; i < 330; i++) { Host.Run(1 / 60f); max = System.Math.Max(max, eyes.GetBlendShapeWeight(0)); }
-		Assert.Equal(100, max);
-		Assert.Equal(0, eyes.GetBlendShapeWeight(1));
+		var weights = Sample(5.5f, () => eyes.GetBlendShapeWeight(0) + eyes.GetBlendShapeWeight(1));
+		Assert.Equal(200, weights.Max());
+		Assert.Equal(0, weights.Last());
 		var twinker = Get<Eye_Twinker>("Eyes");
 		twinker.CloseLeftEye();
 		Assert.True(twinker.leftEye && twinker.OneEyeTwinker);
