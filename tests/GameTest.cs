@@ -48,12 +48,12 @@ public abstract class GameTest
 		while (!condition() && Time.realtimeSinceStartup < end) Host.Run(0.05f);
 	}
 
-	/// <summary>The value after each frame, over the given seconds.</summary>
+	/// <summary>The value after each frame, one frame a sample, over the given seconds.</summary>
 	protected static float[] Sample(float seconds, System.Func<float> value)
 	{
 		var samples = new System.Collections.Generic.List<float>();
 		float end = Time.realtimeSinceStartup + seconds;
-		while (Time.realtimeSinceStartup < end) { Host.Run(1 / 60f); samples.Add(value()); }
+		while (Time.realtimeSinceStartup < end) { System.Threading.Thread.Sleep(16); Host.Frame(); samples.Add(value()); }
 		return samples.ToArray();
 	}
 
