@@ -98,7 +98,7 @@ public class RuleTests : GameTest
 	}
 
 	[Theory]
-	[InlineData(1, 0, 10, false)]
+	[InlineData(1, 0, -10, false)]
 	[InlineData(0, 1, -10, false)]
 	[InlineData(0, 0, 10, false)]
 	[InlineData(0, 0, -10, true)]
