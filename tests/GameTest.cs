@@ -32,10 +32,10 @@ public abstract class GameTest
 	}
 
 	/// <summary>Starts a promo stand-in on a free port and returns the port.</summary>
-	protected static int Serve(string data)
+	protected static int Serve(string data, int reload = 300)
 	{
 		int p = FreePort();
-		new PromoServer(p, data, 300);
+		new PromoServer(p, data, reload);
 		return p;
 	}
 

@@ -62,8 +62,7 @@ public class RuleTests : GameTest
 	[Fact]
 	public void AppSpotTakesTheReloadTimeFromTheList()
 	{
-		int port = FreePort();
-		new PromoServer(port, PromoData("appspot", "com.example.one"), 12);
+		int port = Serve(PromoData("appspot", "com.example.one"), 12);
 		Environment.SetEnvironmentVariable("STUB_WEB_BASE", "http://127.0.0.1:" + port);
 		Start();
 		var icon = Get<appSpot>("Android AppSpot");
