@@ -49,6 +49,13 @@ public class Eye_Twinker : MonoBehaviour
         Morphamount = Mathf.Clamp(Morphamount, 0, 100);
         CharacterMorpher.SetBlendShapeWeight(EyeMorphCannelL, Mathf.Clamp(Morphamount, 0, 100));
         CharacterMorpher.SetBlendShapeWeight(EyeMorphCannelR, Mathf.Clamp(Morphamount, 0, 100));
+        // A wink closes the flagged eye at the blink's speed while its flag is set.
+        if (OneEyeTwinker)
+        {
+            MorphamountSingleEye = Mathf.Clamp(MorphamountSingleEye + 3000 * Time.deltaTime, 0, 100);
+            if (leftEye) CharacterMorpher.SetBlendShapeWeight(EyeMorphCannelL, MorphamountSingleEye);
+            if (rightEye) CharacterMorpher.SetBlendShapeWeight(EyeMorphCannelR, MorphamountSingleEye);
+        }
 	}
     public void CloseEyes()
     {
@@ -77,7 +84,7 @@ public class Eye_Twinker : MonoBehaviour
     {
        
         MorphamountSingleEye = 0;
-        // These flags stay set for EyeCloseTime seconds and are then cleared.
+        // These flags keep the eye closed for EyeCloseTime seconds and are then cleared.
         OneEyeTwinker = true;
         leftEye = true;
         yield return new WaitForSeconds (EyeCloseTime);

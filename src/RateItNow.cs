@@ -483,7 +483,7 @@ public class RateItNow : MonoBehaviour
 		rateButton.SetActive (false);
 
 		int kt = PlayerPrefs.GetInt ("kcstars", 0);
-		if (kt == 0) {
+		if (kt > 0) {
 			Analytics.CustomEvent ("rating", new Dictionary<string, object> {
 				{ "button", logType },
 				{ "stars", kt }

@@ -60,14 +60,16 @@ public class UIManagerScript : MonoBehaviour {
 			RecordDistance = PlayerPrefs.GetInt ("DistanceRecord");
 			RecordCoins = PlayerPrefs.GetInt ("CoinsRecord");
 
-			// A record is saved only when coins and distance both beat their stored bests. For
-			// example, 50 coins against 40 with 150 m against 200 m saves neither value.
+			// "NEW RECORD" is shown only when coins and distance both beat their stored bests; a
+			// value that beats its own best is saved either way.
 			if ((Coins > RecordCoins) && (Distance > RecordDistance)) {
 				PlayerPrefs.SetInt ("DistanceRecord", Distance);
 				PlayerPrefs.SetInt ("CoinsRecord", Coins);
 				FeedBack.text = "NEW RECORD !!!";
 				SuperHero.SetBool("Yippie", true);
 			} else {
+				if (Coins > RecordCoins) PlayerPrefs.SetInt ("CoinsRecord", Coins);
+				if (Distance > RecordDistance) PlayerPrefs.SetInt ("DistanceRecord", Distance);
 				FeedBack.text = "WELL DONE !";
 				SuperHero.SetBool("Yippie", true);
 			}
@@ -171,8 +173,10 @@ public class UIManagerScript : MonoBehaviour {
 
 			}
 			else if (UseGameService){
-				// Only the first Google button is switched back on when a network returns.
-				GoogleButtons[0].SetActive(true);
+				foreach(GameObject GoogleButton in GoogleButtons)
+				{
+					GoogleButton.SetActive(true);
+				}
 			}
 			else{
 				GoogleButtons[0].SetActive(false);

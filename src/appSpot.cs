@@ -327,7 +327,7 @@ public class appSpot : MonoBehaviour {
 						Debug.Log ("Appspot: Get Icon List 1 - List received: "+myResult);
 					}
 
-					if (myResult != string.Empty) {
+					if (myResult.Contains (",")) {
 
 						// minimum reload time comes with the list.
 						int appspotnum = int.Parse (myResult.Remove (myResult.IndexOf (",")));
@@ -423,6 +423,9 @@ public class appSpot : MonoBehaviour {
 					if (this.debugOn) {
 						Debug.Log ("Appspot: Get Icon Image: "+iconUrl);
 					}
+					// A failed download or a missing preloaded image left no texture to load into.
+					if (this.tempImage == null)
+						this.tempImage = new Texture2D(128,128, TextureFormat.RGBA32, false);
 
 					string fullPath = KCSave.createdirectories ("appspot");
 
@@ -482,7 +485,7 @@ public class appSpot : MonoBehaviour {
 							this.tempImage.LoadImage (kcw.bytesResult);
 						} else {
 							// If the download fails, tempImage becomes null and the icon is not
-							// shown for this round.
+							// shown for this round; the next load makes a new texture.
 							this.tempImage = null;
 						}
 						kcw.destroyInstance ();	
@@ -713,7 +716,8 @@ public class appSpot : MonoBehaviour {
 					IconGrowLoadON = false;
 				}
 
-				GUI.matrix = Matrix4x4.TRS (Vector3.zero, Quaternion.identity, new Vector3 (0.25f, 0.25f, 1));
+				if (IconPulseON)
+					GUI.matrix = Matrix4x4.TRS (Vector3.zero, Quaternion.identity, new Vector3 (0.25f, 0.25f, 1));
 			}
 		
 			myGuiStyle.normal.background = tempImage;

@@ -291,12 +291,12 @@ public class shopSpot : MonoBehaviour
 		                    Debug.Log ("Shopspot: Get Icon List 1 - List received: " + resultList);
 		                }
                         
-                        if (resultList != string.Empty)
+                        if (resultList.Contains (","))
                         {
                             
                             int shopSpotnumberTemp	= 0;
 					        // Server reply format is "number,name1,name2,..."; the leading number
-					        // sets the reload interval, and a reply with no comma throws here.
+					        // sets the reload interval. A reply with no comma holds no list.
 					        shopSpotnumberTemp		= int.Parse (resultList.Remove (resultList.IndexOf (",")));
 					        if (   shopSpotnumberTemp > 10 )
 					        {
@@ -386,6 +386,9 @@ public class shopSpot : MonoBehaviour
 					    {
 						    Debug.Log( "Shopspot: Get Icon Image: " + pictureurl );
 					    }
+					    // A failed download or a missing preloaded image left no texture to load into.
+					    if (tempImage == null)
+					        tempImage = new Texture2D (128, 128, TextureFormat.RGBA32, false);
 		                string filePath				= KCSave.createdirectories("shopspot");
 			
 			            yield return new WaitForSeconds(0.1f);
@@ -465,8 +468,8 @@ public class shopSpot : MonoBehaviour
 				                    else
 				                    {
 				                
-				                        // A failed download clears tempImage, so the banner is not
-				                        // shown again after this pass.
+				                        // A failed download clears tempImage, so the banner keeps its
+				                        // last image; the next load makes a new texture.
 				                        tempImage = null;
 				                
 				                    }

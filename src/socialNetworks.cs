@@ -315,7 +315,7 @@ public class socialNetworks : MonoBehaviour
 			myContainer.transform.position = transform.position;
 			myContainer.AddComponent<BoxCollider>();
 			myContainer.transform.position = m_Camera.transform.position;
-			myContainer.transform.position += Vector3.forward * (m_Camera.nearClipPlane + raybanDistance);
+			myContainer.transform.position += m_Camera.transform.forward * (m_Camera.nearClipPlane + raybanDistance);
 			
 			grObjects = UnityEngine.Object.FindObjectsOfType(typeof(UnityEngine.UI.GraphicRaycaster)) as UnityEngine.UI.GraphicRaycaster[];
 			if(grObjects != null){
@@ -378,7 +378,8 @@ public class socialNetworks : MonoBehaviour
 		
 
 	IEnumerator doSocialActive(){
-		yield return new WaitForSeconds(0.02f);
+		// Real time, so a time scale that stays 0 after closing does not hold the panel open.
+		yield return new WaitForSecondsRealtime(0.02f);
 		socialActive = false;
 		fistTime = false;
 	}

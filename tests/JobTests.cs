@@ -67,13 +67,14 @@ public class JobTests : GameTest
 	[Fact]
 	public void RatingAfterThePostAdOpensAndAnyCloseQuits()
 	{
+		PlayerPrefs.SetInt("kcstars", 4);
 		Start();
 		Application.LoadLevelAsync("PrePostAd");
 		Run(0.1f);
 		Assert.True(GameObject.Find("RatingPanel").activeSelf);
 		Assert.Equal("HOW DO YOU LIKE THIS APP?\nRATE IT NOW!", Get<Text>("RatingTextTop").text);
 		Click("RatingOk");
-		Assert.True(Printed("Analytics: rating button=ok stars=0"));
+		Assert.True(Printed("Analytics: rating button=ok stars=4"));
 		Assert.Equal(1, PlayerPrefs.GetInt("kcRatingPostad"));
 		Run(1.5f);
 		Assert.True(Host.Quit);
@@ -192,8 +193,12 @@ public class JobTests : GameTest
 		var twinker = Get<Eye_Twinker>("Eyes");
 		twinker.CloseLeftEye();
 		Assert.True(twinker.leftEye && twinker.OneEyeTwinker);
+		Run(0.1f);
+		Assert.Equal(100, eyes.GetBlendShapeWeight(0));
+		Assert.Equal(0, eyes.GetBlendShapeWeight(1));
 		Run(1.1f);
 		Assert.False(twinker.leftEye);
+		Assert.Equal(0, eyes.GetBlendShapeWeight(0));
 	}
 
 	[Fact]

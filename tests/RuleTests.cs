@@ -72,6 +72,32 @@ public class RuleTests : GameTest
 	}
 
 	[Fact]
+	public void IconAndBannerLoadAgainAfterAFailedDownload()
+	{
+		string data = PromoData("appspot", "com.example.one");
+		string servedIcon = Path.Combine(data, "android", "ad", "appspot", "com.example.one.png");
+		string servedBanner = Path.Combine(data, "android", "ad", "shopspot", "com.example.two.png");
+		Directory.CreateDirectory(Path.GetDirectoryName(servedBanner));
+		File.Copy(servedIcon, servedBanner);
+		Environment.SetEnvironmentVariable("STUB_WEB_BASE", "http://127.0.0.1:" + Serve(data, 5));
+		Start();
+		Get<appSpot>("Android AppSpot").waitTimeNextReload = 2.5f;
+		Get<shopSpot>("Android ShopSpot").waitTimeNextReload = 2.5f;
+		RunUntil(() => Printed("Appspot: Image Loaded") && Printed("Shopspot: Image Loaded"));
+		string icon = Path.Combine(Application.persistentDataPath, "appspot", "com.example.one.png");
+		string banner = Path.Combine(Application.persistentDataPath, "shopspot", "com.example.two.png");
+		byte[] png = File.ReadAllBytes(icon);
+		foreach (var f in new[] { icon, banner, servedIcon, servedBanner }) File.Delete(f);
+		RunUntil(() => Count("Appspot: Download from Server") + Count("Appspot: Load it from Cache") == 2
+			&& Count("Shopspot: Download from Server") + Count("Shopspot: Load it from Cache") == 2, 4f);
+		File.WriteAllBytes(icon, png);
+		File.WriteAllBytes(banner, png);
+		RunUntil(() => Count("Appspot: Image Loaded") >= 2 && Count("Shopspot: Image Loaded") >= 2, 5f);
+		Assert.True(Count("Appspot: Image Loaded") >= 2, "icon");
+		Assert.True(Count("Shopspot: Image Loaded") >= 2, "banner");
+	}
+
+	[Fact]
 	public void ShopSpotShowsThePreloadedImage()
 	{
 		Start();
@@ -129,7 +155,7 @@ public class RuleTests : GameTest
 	}
 
 	[Fact]
-	public void EndSceneSavesARecordOnlyWhenBothAreBeaten()
+	public void EndSceneSavesEachBeatenRecordAndCheersWhenBothAre()
 	{
 		Start();
 		PlayerPrefs.SetInt("CoinsRecord", 40);
@@ -140,12 +166,14 @@ public class RuleTests : GameTest
 		Run(0.05f);
 		Assert.Equal("WELL DONE !", Get<Text>("FeedBack").text);
 		Assert.Equal(200, PlayerPrefs.GetInt("DistanceRecord"));
+		Assert.Equal(50, PlayerPrefs.GetInt("CoinsRecord"));
+		PlayerPrefs.SetInt("CoinsCollected", 60);
 		PlayerPrefs.SetInt("DistanceReach", 250);
 		Application.LoadLevelAsync("SuperHeroBabyEnd");
 		Run(0.05f);
 		Assert.Equal("NEW RECORD !!!", Get<Text>("FeedBack").text);
 		Assert.Equal(250, PlayerPrefs.GetInt("DistanceRecord"));
-		Assert.Equal(50, PlayerPrefs.GetInt("CoinsRecord"));
+		Assert.Equal(60, PlayerPrefs.GetInt("CoinsRecord"));
 		Assert.Equal("200 m", Get<Text>("DistanceRecordFeedBack").text);
 		Assert.Equal("250 m", Get<Text>("DistanceFeedBack").text);
 		Assert.True(Printed("AudioSource: BabyVoice plays Yippie"));
@@ -190,9 +218,10 @@ public class RuleTests : GameTest
 	public void SocialPanelRestoresTimeAndRaycastersOnEveryClose()
 	{
 		Start();
+		Camera.main.transform.rotation = new Quaternion(0, 1, 0, 0);
 		Click("SocialButton");
 		Run(0.1f);
-		Assert.True(GameObject.Find("RayBan Object (Social Menu)"));
+		Assert.Equal(-5.3f, GameObject.Find("RayBan Object (Social Menu)").transform.position.z, 3);
 		Tap(Drawn("Button 'cancel'"));
 		Run(0.1f);
 		Assert.Equal(1f, Time.timeScale);
@@ -214,6 +243,19 @@ public class RuleTests : GameTest
 		Assert.True(Get<GraphicRaycaster>("Canvas").enabled);
 		RunUntil(() => Printed("OpenURL: "), 3f);
 		Assert.True(Printed("OpenURL: market://search?q=com.example.puzzle%20OR%20com.example.racer%20OR%20com.example.zoo"));
+	}
+
+	[Fact]
+	public void SocialPanelClosesWhenTimeWasAlreadyStopped()
+	{
+		Start();
+		Time.timeScale = 0;
+		Click("SocialButton");
+		Run(0.1f);
+		Tap(Drawn("Button 'cancel'"));
+		Run(0.1f);
+		Assert.False(Get<socialNetworks>("SocialNetworks").socialActive);
+		Assert.Equal(0f, Time.timeScale);
 	}
 
 	[Fact]

@@ -197,6 +197,7 @@ namespace UnityEngine
 			object y = c.routine.Current;
 			int frame = frameCount;
 			if (y is WaitForSeconds w) { float until = Time.time + w.seconds; c.ready = () => Time.time >= until; }
+			else if (y is WaitForSecondsRealtime r) { float until = Time.realtimeSinceStartup + r.seconds; c.ready = () => Time.realtimeSinceStartup >= until; }
 			else if (y is WWW www) c.ready = () => www.isDone;
 			else c.ready = () => frameCount > frame;
 			var inner = c.ready;

@@ -134,6 +134,7 @@ namespace UnityEngine
 		public Vector3 position;
 		public Vector3 localScale = new Vector3(1, 1, 1);
 		public Quaternion rotation = Quaternion.identity;
+		public Vector3 forward { get { return rotation * Vector3.forward; } }
 
 		public void SetParent(Transform p)
 		{
