@@ -122,10 +122,10 @@ public class shopSpotPreDownload : MonoBehaviour
 			var result = www.textResult;
 			if(debugOn) Debug.Log ("Shopspot Predownload: Get Icon List - List received: "+result);
 			
-			if(result != ""){
+			if(result.Contains(",")){
 				
 				// The reply is "count,name1,name2,..."; for "3,a,b" myNumber is 3 and listArray is
-				// {"a","b"}. A reply without a comma throws here.
+				// {"a","b"}. A reply without a comma holds no list.
 				int myNumber = int.Parse(result.Remove(result.IndexOf(",")));
 				result = result.Substring(result.IndexOf(",") + 1);
 				
