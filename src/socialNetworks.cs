@@ -12,7 +12,7 @@ public class socialNetworks : MonoBehaviour
 	private float placingx;
 	private float placingy;
 	private float sWidth;
-	private float sHeigth;
+	private float sHeight;
 	
 	[Space(20)]
 	public bool LeftTop;
@@ -62,7 +62,7 @@ public class socialNetworks : MonoBehaviour
 	public bool socialActive;
 	public int setToFront = -1500000;
 	
-	private bool fistTime;
+	private bool firstTime;
 	
 	[Space(20)]
 	public GameObject GlobalVariables;
@@ -75,11 +75,11 @@ public class socialNetworks : MonoBehaviour
 		// Awake only chooses landscape or portrait size; Start recomputes the rest once
 		// imageBackground is available.
 		sWidth = Screen.width;
-		sHeigth = Screen.height;
+		sHeight = Screen.height;
 		placingx = sWidth / 2;
-		placingy = sHeigth / 2;
+		placingy = sHeight / 2;
 		
-		if(sWidth > sHeigth){
+		if(sWidth > sHeight){
 			imageSize = imageSizeLandscape;
 		} else {
 			imageSize = imageSizePortrait;
@@ -90,18 +90,18 @@ public class socialNetworks : MonoBehaviour
 	{
 		
 		sWidth = Screen.width;
-		sHeigth = Screen.height;
+		sHeight = Screen.height;
 		
 		float dpi = Screen.dpi;
 		if (dpi == 0)
 			dpi = 300;	//Using a default of 300dpi, since it could be a windows device/emulator
 		
 		placingx = sWidth / 2;
-		placingy = sHeigth / 2;
+		placingy = sHeight / 2;
 		
 		// Screen diagonal in millimetres: 1080x1920 at 300 dpi gives about 188 mm, so the full
 		// imageSize is kept.
-		float diagonal = (Mathf.Sqrt (Mathf.Pow (sWidth * 25.4f / dpi, 2) + Mathf.Pow (sHeigth * 25.4f / dpi, 2)));
+		float diagonal = (Mathf.Sqrt (Mathf.Pow (sWidth * 25.4f / dpi, 2) + Mathf.Pow (sHeight * 25.4f / dpi, 2)));
 		
 		float ms = imageSize;
 		
@@ -124,8 +124,8 @@ public class socialNetworks : MonoBehaviour
 		imageSize = ms;
 		
 		// The smaller of the two axis ratios scales the panel so it fits both dimensions.
-		float yaxis = (float)Screen.height/(float)imageBackground.height;
-		float xaxis = (float)Screen.width/(float)imageBackground.width;
+		float yaxis = (float)Screen.height/imageBackground.height;
+		float xaxis = (float)Screen.width/imageBackground.width;
 		
 		imageSizeY = (imageBackground.height/2f)*imageSize;
 		imageSizeX = (imageBackground.width/2f)*imageSize;
@@ -176,17 +176,17 @@ public class socialNetworks : MonoBehaviour
 		
 		if(LeftBottom){
 			adX = (marginOverall+marginLeft) * myProportion; 
- 			adY = sHeigth - (imageSizeY+marginOverall+marginBottom) * myProportion; 
+ 			adY = sHeight - (imageSizeY+marginOverall+marginBottom) * myProportion; 
 		}
 		
 		if(MiddleBottom){
 			adX = placingx - (imageSizeX/2)*myProportion; 
- 			adY = sHeigth - (imageSizeY+marginOverall+marginBottom) * myProportion; 
+ 			adY = sHeight - (imageSizeY+marginOverall+marginBottom) * myProportion; 
 		}
 		
 		if(RightBottom){ 
 			adX = sWidth - (imageSizeX+marginOverall+marginRight) * myProportion; 
- 			adY = sHeigth - (imageSizeY+marginOverall+marginBottom) * myProportion; 
+ 			adY = sHeight - (imageSizeY+marginOverall+marginBottom) * myProportion; 
 		}
 	}
 	
@@ -216,7 +216,7 @@ public class socialNetworks : MonoBehaviour
 					}
 				}
 				socialActive = false;
-				fistTime = false;
+				firstTime = false;
 				Application.OpenURL("https://plus.google.com/100000000000000000000/posts");
 			}
 
@@ -235,7 +235,7 @@ public class socialNetworks : MonoBehaviour
 					}
 				}
 				socialActive = false;
-				fistTime = false;
+				firstTime = false;
 				Application.OpenURL("http://www.facebook.com/examplestudio");
 			}
 		
@@ -254,7 +254,7 @@ public class socialNetworks : MonoBehaviour
 					}
 				}
 				socialActive = false;
-				fistTime = false;
+				firstTime = false;
 				Application.OpenURL("http://www.twitter.com/examplestudio");
 			}		
 			
@@ -273,7 +273,7 @@ public class socialNetworks : MonoBehaviour
 					}
 				}
 				socialActive = false;
-				fistTime = false;
+				firstTime = false;
 				StartCoroutine(getRedirect("https://wp.appvendor.example/android/ad/quit/more_apps.pl?socialnetworks"));
 			}
 						
@@ -339,11 +339,11 @@ public class socialNetworks : MonoBehaviour
 	void Update ()
 	{
 		if(socialActive == true){
-			// fistTime makes the freeze and blocker set up once per opening; closing resets it.
-			if(fistTime == false){
+			// firstTime makes the freeze and blocker set up once per opening; closing resets it.
+			if(firstTime == false){
 				if(rayban == true) RayBanObject();
 				if(timeFreeze == true) setTimeFreeze = true;
-				fistTime = true;
+				firstTime = true;
 			}
 			if (Input.GetKeyUp(KeyCode.Escape)){
 				resumeAgain();
@@ -381,7 +381,7 @@ public class socialNetworks : MonoBehaviour
 		// Real time, so a time scale that stays 0 after closing does not hold the panel open.
 		yield return new WaitForSecondsRealtime(0.02f);
 		socialActive = false;
-		fistTime = false;
+		firstTime = false;
 	}
 	
 	IEnumerator getRedirect (string url)
@@ -391,11 +391,11 @@ public class socialNetworks : MonoBehaviour
 		var form = new WWWForm ();
 		if(GameObject.Find("_KC Global Variable - do not destroy")){
 		    postQuery = GameObject.Find ("_KC Global Variable - do not destroy").GetComponent<GlobalVariables> ().global_app_query;
-		    string[] g = postQuery.Split ('&');
-		    for (int j = 0; j < g.Length; j++) {
-				var d = g [j].Split ('=');
-				if (d [0] != "") {
-				    form.AddField (d [0], d [1]);
+		    string[] pairs = postQuery.Split ('&');
+		    for (int j = 0; j < pairs.Length; j++) {
+				var keyValue = pairs [j].Split ('=');
+				if (keyValue [0] != "") {
+				    form.AddField (keyValue [0], keyValue [1]);
 				}
 		    }
 		}
@@ -412,7 +412,7 @@ public class socialNetworks : MonoBehaviour
 
 		if ((www.error == null)) {
 			// The server replies with the target URL; "/?" is shortened to "?" before opening it.
-			Application.OpenURL(www.textResult.ToString().Replace("/?","?"));
+			Application.OpenURL(www.textResult.Replace("/?","?"));
 		}
 		www.destroyInstance();
 		yield break;
