@@ -10,7 +10,7 @@ public class appSpot : MonoBehaviour {
 	float placingx;
 	float placingy;
 	float sWidth;
-	float sHeigth;
+	float sHeight;
 	float dpi;
 	public bool LeftTop;
 	public bool MiddleTop;
@@ -128,10 +128,10 @@ public class appSpot : MonoBehaviour {
 		if (debugOn)
 			Debug.Log("Appspot: Awake");
 		sWidth = Screen.width;
-		sHeigth = Screen.height;
+		sHeight = Screen.height;
 		dpi = Screen.dpi;
 		placingx = sWidth* 0.5f;
-		placingy = sHeigth* 0.5f;
+		placingy = sHeight* 0.5f;
 		tempImage = new Texture2D(128,128, TextureFormat.RGBA32, false);
 
 		// The platform is taken from this object's name. The first matching branch wins, so
@@ -238,10 +238,10 @@ public class appSpot : MonoBehaviour {
 
 		WWWForm query = new WWWForm();
 		// global_app_query has the form "a=b&c=d". Pairs with an empty key are skipped.
-		string[] queries = postQuery.Split( "&"[0] );
+		string[] queries = postQuery.Split( '&' );
 		
 		foreach(string oneQuery in queries) {
-			string[] querySplit = oneQuery.Split( "="[0] );
+			string[] querySplit = oneQuery.Split( '=' );
 			if(querySplit[0] != string.Empty) {
 				query.AddField(querySplit[0], querySplit[1]);
 			}
@@ -275,17 +275,15 @@ public class appSpot : MonoBehaviour {
 					Debug.Log ("Appspot: Get the listarray from appspotpredownload - "+listArray.Length);
 				}
 				
-				var appspotnum = this.appSpotnumber;
-
 				// The preloaded number is the reload interval in seconds. Values of 10 or less
 				// keep the current waitTimeNextReload.
-				if (appspotnum > 10) { // min 10 seconds 
-					this.waitTimeNextReload = appspotnum;
+				if (this.appSpotnumber > 10) { // min 10 seconds 
+					this.waitTimeNextReload = this.appSpotnumber;
 				}
 
 				int myPrio = 10;
 				int pointInPrio = 0;
-				string[] clean = new string[1000];;
+				string[] clean = new string[1000];
 
 				// Weighting: the first name fills 10 slots, the second 9, and so on down. From the
 				// eleventh name on, myPrio is zero or less, so those names get no slots and are
@@ -337,11 +335,11 @@ public class appSpot : MonoBehaviour {
 					
 						myResult = myResult.Substring(myResult.IndexOf (",") + 1);
 
-						this.listArray = myResult.Split (","[0]);
+						this.listArray = myResult.Split (',');
 
 						int myPrio = 10;
 						int pointInPrio = 0;
-						string[] clean = new string[1000];;
+						string[] clean = new string[1000];
 
 						// Same weighting as for the preloaded list: 10 slots for the first name,
 						// one fewer for each next name, none from the eleventh on.
@@ -525,18 +523,18 @@ public class appSpot : MonoBehaviour {
 		sWidth = Screen.width;
 		// Re-reads the screen on every call, so rotation or resize moves the icon on the next
 		// OnGUI.
-		sHeigth = Screen.height;
+		sHeight = Screen.height;
 		dpi = Screen.dpi;
 		// Screen.dpi is 0 when the platform cannot report it, so 300 dpi is assumed.
 		if (dpi == 0) {
 			dpi = 300f;
 		}
 		placingx = sWidth* 0.5f;
-		placingy = sHeigth* 0.5f;
+		placingy = sHeight* 0.5f;
 
 		// Screen diagonal in millimetres, from pixels * 25.4 / dpi. Example: 1080x1920 at 440 dpi
 		// gives about 62 mm x 111 mm, a diagonal of about 127 mm, so iconSize is not reduced.
-		float bildschirmdiagonale = Mathf.Sqrt (Mathf.Pow (sWidth * inch / dpi, 2) + Mathf.Pow (sHeigth * inch / dpi, 2));
+		float bildschirmdiagonale = Mathf.Sqrt (Mathf.Pow (sWidth * inch / dpi, 2) + Mathf.Pow (sHeight * inch / dpi, 2));
 
 		// These checks run in order and each later one overwrites the earlier, so the largest
 		// threshold passed decides the divisor.
@@ -574,13 +572,13 @@ public class appSpot : MonoBehaviour {
 		// Scale that fits the icon texture to the screen on its tighter axis. Example: a 128 px
 		// texture on 1080x1920 gives min(15, 8.44) = 8.44. Margins and icon size are multiplied by
 		// this.
-		float mystretchNon = (float)Screen.height / (float)tempImage.height;
-		float mystretchNon2 = (float)Screen.width / (float)tempImage.width;
+		float heightStretch = (float)Screen.height / tempImage.height;
+		float widthStretch = (float)Screen.width / tempImage.width;
 	
-		if (mystretchNon < mystretchNon2)
-			myProportion = mystretchNon;
+		if (heightStretch < widthStretch)
+			myProportion = heightStretch;
 		else
-			myProportion = mystretchNon2;
+			myProportion = widthStretch;
 
 		// The anchor flags are not exclusive. When several are set, the last true one in this
 		// order wins. When none is set, adX and adY keep their previous values.
@@ -633,17 +631,17 @@ public class appSpot : MonoBehaviour {
 
 		if (LeftBottom) {
 			adX = (marginOverall+marginLeft)*myProportion;
-			adY = sHeigth-((iconDPIAd+marginOverall+marginBottom)*myProportion);
+			adY = sHeight-((iconDPIAd+marginOverall+marginBottom)*myProportion);
 			
 		}
 		if (MiddleBottom) {
 			adX = placingx-((iconDPIAd/2)*myProportion);
-			adY = sHeigth-((iconDPIAd+marginOverall+marginBottom)*myProportion);
+			adY = sHeight-((iconDPIAd+marginOverall+marginBottom)*myProportion);
 			
 		}
 		if (RightBottom) {
 			adX = sWidth-((iconDPIAd+marginOverall+marginRight)*myProportion);
-			adY = sHeigth-((iconDPIAd+marginOverall+marginBottom)*myProportion);
+			adY = sHeight-((iconDPIAd+marginOverall+marginBottom)*myProportion);
 		}
 	
 
@@ -758,8 +756,8 @@ public class appSpot : MonoBehaviour {
 			}
 			
 			
-			float stretch = (float)Screen.height / (float)loadImage.height;
-			float stretch2 = (float)Screen.width / (float)loadImage.width;
+			float stretch = (float)Screen.height / loadImage.height;
+			float stretch2 = (float)Screen.width / loadImage.width;
 		
 			float myStretch = 0f;
 			
@@ -813,10 +811,10 @@ public class appSpot : MonoBehaviour {
 		
 		string postQuery = GameObject.Find("_KC Global Variable - do not destroy").GetComponent<GlobalVariables>().global_app_query;
 		
-		string[] queries = postQuery.Split( "&"[0] );
+		string[] queries = postQuery.Split( '&' );
 		
 		foreach(string oneQuery in queries) {
-			string[] querySplit = oneQuery.Split( "="[0] );
+			string[] querySplit = oneQuery.Split( '=' );
 			if(querySplit[0] != string.Empty) {
 				query2.AddField(querySplit[0], querySplit[1]);
 			}
@@ -848,7 +846,7 @@ public class appSpot : MonoBehaviour {
 			
 			// Fix / for ?
 			
-			Application.OpenURL (  (myString).ToString().Replace("/?","?") );
+			Application.OpenURL (  myString.Replace("/?","?") );
 	
 		}
 		kcw.destroyInstance ();	
