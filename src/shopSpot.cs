@@ -20,7 +20,7 @@ public class shopSpot : MonoBehaviour
 	private float placingy;
 	
 	private float sWidth;
-	private float sHeigth;
+	private float sHeight;
 	
 	private float dpi;
 	
@@ -213,9 +213,9 @@ public class shopSpot : MonoBehaviour
         
 		WWWForm postQueryForm = new WWWForm ();
 		// single key/value pair
-		string[] pair = postQuery.Split ("&"[0]);
-		foreach (string pair_item in pair){
-    		string[] internalPair = pair_item.Split ("="[0]);
+		string[] pairs = postQuery.Split ('&');
+		foreach (string pair_item in pairs){
+    		string[] internalPair = pair_item.Split ('=');
             if (internalPair[0] != string.Empty ) 
 		        postQueryForm.AddField (internalPair[0], internalPair[1]);
 		}
@@ -237,11 +237,10 @@ public class shopSpot : MonoBehaviour
 		            Debug.Log ("Shopspot: Get the listarray from shopspotpredownload - " + listArray.Length);
 		        }
 
-		        int shopSpotnumberTemp	= shopSpotnumber;
                 // The preloaded number is reused as the reload interval in seconds when above 10.
-                if (   shopSpotnumberTemp > 10 )
+                if (   shopSpotnumber > 10 )
                 {
-                    waitTimeNextReload		= shopSpotnumberTemp;
+                    waitTimeNextReload		= shopSpotnumber;
                 }
                         
                 // Weighting by position: the first entry is copied 10 times, the next 9 and so on.
@@ -304,7 +303,7 @@ public class shopSpot : MonoBehaviour
                             }
 
 					        resultList			= resultList.Substring (resultList.IndexOf (",") + 1);
-							listArray			= resultList.Split (","[0]);
+							listArray			= resultList.Split (',');
                             
                             int multiFactorOfShopSpots			= 10;
                             int countAllShopSpots				= 0;
@@ -349,7 +348,7 @@ public class shopSpot : MonoBehaviour
 			
 			bool  	assetsFound	= false; 
 			if (GameObject.Find ("_KC Global Variable - do not destroy")) {
-					GlobalVariables appSpotVariable = GameObject.Find ("_KC Global Variable - do not destroy").GetComponent<GlobalVariables> ();
+					GlobalVariables globalVariables = GameObject.Find ("_KC Global Variable - do not destroy").GetComponent<GlobalVariables> ();
 					int shopSpotCount = 0;
 					// Bundled textures are matched by the name's index in listArray, so the image
 					// arrays must follow the same order as the list.
@@ -365,11 +364,11 @@ public class shopSpot : MonoBehaviour
 						
 								if (shopOrApp + ".png" == myPictureName) {
 									if (gameObject.name.Contains ("Android")) {
-										tempImage = appSpotVariable.shopSpotsImgAndroid [shopSpotCount];
+										tempImage = globalVariables.shopSpotsImgAndroid [shopSpotCount];
 									} else if (gameObject.name.Contains ("IOS")) {
-											tempImage = appSpotVariable.shopSpotsImgIOS [shopSpotCount];
+											tempImage = globalVariables.shopSpotsImgIOS [shopSpotCount];
 									}else if (gameObject.name.Contains ("Windows")) {
-										tempImage = appSpotVariable.shopSpotsImgWindows [shopSpotCount];
+										tempImage = globalVariables.shopSpotsImgWindows [shopSpotCount];
 									} 
 									
 									assetsFound = true;
@@ -405,14 +404,14 @@ public class shopSpot : MonoBehaviour
 		                        Debug.Log( "Shopspot: Load it from Cache"  );
 		                    } 
                             
-                            byte[] openScreenImage= null;
-                            FileStream avatorHandloe = File.OpenRead(cachePictureName);
-                            openScreenImage= new byte[avatorHandloe.Length];
-                            avatorHandloe.Read(openScreenImage, 0, (int)avatorHandloe.Length);
-                            avatorHandloe.Close();
+                            byte[] cachedBytes= null;
+                            FileStream cacheFile = File.OpenRead(cachePictureName);
+                            cachedBytes= new byte[cacheFile.Length];
+                            cacheFile.Read(cachedBytes, 0, (int)cacheFile.Length);
+                            cacheFile.Close();
                             yield return new WaitForSeconds(0.1f);
                 
-                            tempImage.LoadImage( openScreenImage );
+                            tempImage.LoadImage( cachedBytes );
 
                         }
                         else
@@ -532,15 +531,15 @@ public class shopSpot : MonoBehaviour
 	            loading = false;
 	        }
 	        
-	        float heigthRatio		= (float) Screen.height / (float) loadImage.height;
-            float widthRatio		= (float) Screen.width / (float) loadImage.width; 
+	        float heightRatio		= (float) Screen.height / loadImage.height;
+            float widthRatio		= (float) Screen.width / loadImage.width; 
 		    float ratioToUse		= 0.0f;
             // Uses the smaller screen-to-image ratio so the spinner fits both dimensions, drawn at
             // a fifth of that scale. With a 1920x1080 screen and a 512x512 image, the ratio is
             // 1080/512 ≈ 2.11 and the drawn size is about 216 px.
-            if (heigthRatio < widthRatio)
+            if (heightRatio < widthRatio)
             {
-                ratioToUse			= heigthRatio;
+                ratioToUse			= heightRatio;
             } else
             {
                 
@@ -565,7 +564,7 @@ public class shopSpot : MonoBehaviour
 	        }
 	        
 	        GUI.depth			= setToFront;
-            Vector2 center 		= new Vector2((float) (Screen.width/2), (float) (Screen.height/2));
+            Vector2 center 		= new Vector2(Screen.width/2, Screen.height/2);
 	        GUI.DrawTexture (new Rect (Screen.width / 2f - loadImage.width / 2f * ratioToUse / 5f,
                                    Screen.height / 2f - loadImage.height / 2f * ratioToUse / 5f,
                                    loadImage.width * ratioToUse / 5f,
@@ -610,9 +609,9 @@ public class shopSpot : MonoBehaviour
 		WWWForm postQueryForm = new WWWForm ();
 		string postQuery = GameObject.Find ("_KC Global Variable - do not destroy").GetComponent<GlobalVariables> ().global_app_query;
 		// single key/value pair
-		string[] pair = postQuery.Split ("&"[0]);
-		foreach (string pair_item in pair){
-    		string[] internalPair = pair_item.Split ("="[0]);
+		string[] pairs = postQuery.Split ('&');
+		foreach (string pair_item in pairs){
+    		string[] internalPair = pair_item.Split ('=');
             if (internalPair[0] != string.Empty ) 
 		        postQueryForm.AddField (internalPair[0], internalPair[1]);
 		}
@@ -637,7 +636,7 @@ public class shopSpot : MonoBehaviour
                 }
                 // The server's plain-text reply is opened as the target link without further
                 // checks.
-                Application.OpenURL (result.ToString ());
+                Application.OpenURL (result);
             }
     		webInstance.destroyInstance();
     		yield return null;
