@@ -89,25 +89,25 @@ public class shopSpotPreDownload : MonoBehaviour
 	    string postQuery = GameObject.Find ("_KC Global Variable - do not destroy").GetComponent<GlobalVariables> ().global_app_query;
 	    if(debugOn) Debug.Log ("Shopspot Predownload: Get Icon List - postQuery: "+postQuery);
 		
-		var iconlist = new WWWForm ();
+		var postQueryForm = new WWWForm ();
 		
-		// Each "key=value" pair becomes a form field; a pair with no "=" makes d[1] throw and ends
-		// the coroutine.
-		string[] g = postQuery.Split ('&');
-		for (int i = 0; i < g.Length; i++) {
-			var d = g [i].Split ('=');
-			if (d [0] != "") {
-				iconlist.AddField (d [0], d [1]);
+		// Each "key=value" pair becomes a form field; a pair with no "=" makes keyValue[1] throw and
+		// ends the coroutine.
+		string[] pairs = postQuery.Split ('&');
+		for (int i = 0; i < pairs.Length; i++) {
+			var keyValue = pairs [i].Split ('=');
+			if (keyValue [0] != "") {
+				postQueryForm.AddField (keyValue [0], keyValue [1]);
 			}
 		}
-		iconlist.AddField("pl","y");
-		iconlist.AddField("version","2");
+		postQueryForm.AddField("pl","y");
+		postQueryForm.AddField("version","2");
 	
 		// The two-second delay runs before the request is sent.
 		yield return new WaitForSeconds(2);
 		
 		var www = QualatraWeb.KCWeb.Instance;
-		www.retrieveText(myIconList, iconlist, 4f, 10f);
+		www.retrieveText(myIconList, postQueryForm, 4f, 10f);
 		
 		if(debugOn) Debug.Log ("Shopspot Predownload: Get Icon List - url: "+myIconList);
 		
@@ -184,7 +184,7 @@ public class shopSpotPreDownload : MonoBehaviour
 							myTexture.LoadImage(image.bytes);
 						} else {
 							www = QualatraWeb.KCWeb.Instance;
-							www.retrieveBinary(myIconImage,iconlist,4f,15f,true);
+							www.retrieveBinary(myIconImage,postQueryForm,4f,15f,true);
 							
 							while(!www.status){ 
 								yield return null; 
