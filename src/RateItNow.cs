@@ -376,19 +376,18 @@ public class RateItNow : MonoBehaviour
 				}
 				if (PlayerPrefs.GetInt ("kcRatingPostad", 0) == 0) {
 					GameObject myGV = GameObject.Find ("_KC Global Variable - do not destroy");
-					// This local string named test hides the bool field inside this block. It
-					// stays empty when the global object is not found.
-					string test = string.Empty;
+					// Stays empty when the global object is not found.
+					string postpread = string.Empty;
 					if (myGV) {
-						test = GameObject.Find ("_KC Global Variable - do not destroy").GetComponent<GlobalVariables> ().global_postpread;
+						postpread = GameObject.Find ("_KC Global Variable - do not destroy").GetComponent<GlobalVariables> ().global_postpread;
 						if (debugOn) {
-							Debug.Log ("Rating: It's a " + test);
+							Debug.Log ("Rating: It's a " + postpread);
 						}
 					}
 
 					// Any other value, or no global object, falls through to disabling this object
 					// below.
-					if (test == "postad") {
+					if (postpread == "postad") {
 						if (debugOn) {
 							Debug.Log ("Rating: You are in the prepostad scene - and this is the POSTAD.");
 						}
@@ -482,11 +481,11 @@ public class RateItNow : MonoBehaviour
 		okButton.SetActive (false);
 		rateButton.SetActive (false);
 
-		int kt = PlayerPrefs.GetInt ("kcstars", 0);
-		if (kt > 0) {
+		int stars = PlayerPrefs.GetInt ("kcstars", 0);
+		if (stars > 0) {
 			Analytics.CustomEvent ("rating", new Dictionary<string, object> {
 				{ "button", logType },
-				{ "stars", kt }
+				{ "stars", stars }
 			});
 		} else {
 			Analytics.CustomEvent ("rating", new Dictionary<string, object> {
@@ -514,7 +513,7 @@ public class RateItNow : MonoBehaviour
 		} else {
 			// Outside post-ad mode the panel closes and the game goes on. The start button is
 			// hidden only once stars were stored.
-			if (kt > 0) {
+			if (stars > 0) {
 				startButton.SetActive (false);
 			}
 
